@@ -1,0 +1,6 @@
+#region Using For Different Licenses
+#endregion
+namespace DanaToAmoozyar2DAL{
+    public class CommonDAL{
+    }
+}

@@ -1,0 +1,3 @@
+#region Using For Different Licenses
+#endregion
+namespace DanaToAmoozyar2DAL{public class ExamDAL{}}

@@ -1,0 +1,5 @@
+using System.Data.SqlClient;
+#region Using For Different Licenses
+using PajooheshConvert;
+#endregion
+namespace DanaToAmoozyar2DAL{public class ExamGroupDAL{}}
