@@ -13,7 +13,7 @@ namespace DanaToAmoozyar2DAL
     /// Static gateway for all SQL. Every call opens its own connection, chosen by UseMasterDB, and
     /// N-type string parameters are converted before execution and back afterwards.
     /// </summary>
-    public static class GeneralDAL
+    public static partial class GeneralDAL
     {
         private static string m_strConnectionString;
         private static string m_strMasterCtr;
@@ -30,6 +30,7 @@ namespace DanaToAmoozyar2DAL
         /// </summary>
         static GeneralDAL()
         {
+            Global.AppInitialize();
             try
             {
                 DanaToAmoozyar2DAL.Properties.Settings setts = new DanaToAmoozyar2DAL.Properties.Settings();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 
 namespace DanaToAmoozyar2DAL.Encryption
@@ -36,7 +37,7 @@ namespace DanaToAmoozyar2DAL.Encryption
 
    byte[] bytesEncrypted = objCEAS.AES_Encrypt(byteToBeEncrypted, passWordBytes, saltBytes, encrAlgo);
 
-   string strEncrypted = Convert.ToBase64String(bytesEncrypted);
+   string strEncrypted = Convert.ToBase64String(saltBytes.Concat(bytesEncrypted).ToArray());
 
    return (strEncrypted);
   }
@@ -53,9 +54,9 @@ namespace DanaToAmoozyar2DAL.Encryption
    byte[] bytesToBeDecrypted = Convert.FromBase64String(textToBeDecrypted); 
    byte[] passwordBytes = System.Text.Encoding.Unicode.GetBytes(passWord); 
    
-   byte[] saltBytes = objCEAS.GetRandomBitsArray();
+   byte[] saltBytes = bytesToBeDecrypted.Take(objCEAS.SaltValueSize).ToArray();
    
-   byte[] bytesDecrypted = objCEAS.AES_Decrypt(bytesToBeDecrypted, passwordBytes, saltBytes, encrAlgo);
+   byte[] bytesDecrypted = objCEAS.AES_Decrypt(bytesToBeDecrypted.Skip(saltBytes.Length).ToArray(), passwordBytes, saltBytes, encrAlgo);
    
    return (System.Text.Encoding.Unicode.GetString(bytesDecrypted));
   }
