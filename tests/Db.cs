@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Data.SqlClient;
 using DanaToAmoozyar2DAL;
 using PajooheshConvert;
@@ -54,6 +56,26 @@ namespace Tests
         {
             Ready();
             GeneralDAL.ExecuteCommand(Command(sql, parameters), ExecutionType.NonQuery);
+        }
+
+        /// <summary>Inserts one row, as a host's data would already be there; columns and values in pairs.</summary>
+        public static void Insert(string table, params object[] columnsAndValues)
+        {
+            var columns = new List<string>();
+            var parameters = new List<object>();
+            for (int i = 0; i < columnsAndValues.Length; i += 2)
+            {
+                columns.Add((string)columnsAndValues[i]);
+                parameters.Add("@" + columnsAndValues[i]);
+                parameters.Add(columnsAndValues[i + 1]);
+            }
+            Run($"INSERT INTO {table} ({string.Join(", ", columns)}) VALUES (@{string.Join(", @", columns)})", parameters.ToArray());
+        }
+
+        /// <summary>One column of a list, as text.</summary>
+        public static string[] Values(DataTable table, string column)
+        {
+            return table.Rows.Cast<DataRow>().Select(row => Convert.ToString(row[column])).ToArray();
         }
     }
 }
