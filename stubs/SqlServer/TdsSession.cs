@@ -131,9 +131,9 @@ sealed class TdsSession(TcpClient client, string pgConnection, string dataFolder
         {
             pg = Open(database);
         }
-        catch (PostgresException ex)
+        catch (NpgsqlException ex)
         {
-            w.Error(4060, 11, $"Cannot open database \"{database}\" requested by the login. The login failed. ({ex.MessageText})");
+            w.Error(4060, 11, $"Cannot open database \"{database}\" requested by the login. The login failed. ({ex.Message})");
             w.Done(0xFD, TdsWriter.DoneError, 0);
             Send(w);
             return false;
@@ -163,8 +163,8 @@ sealed class TdsSession(TcpClient client, string pgConnection, string dataFolder
     }
 
     /// <summary>
-    /// Runs one request; a PostgreSQL error ends it with an ERROR token and a DONE with the error
-    /// bit, of the kind that the request ends with.
+    /// Runs one request; an error (from PostgreSQL or from what the stand-in does not take) ends it
+    /// with an ERROR token and a DONE with the error bit, of the kind that the request ends with.
     /// </summary>
     TdsWriter Execute(Action<TdsWriter> run, byte doneToken)
     {
@@ -180,7 +180,7 @@ sealed class TdsSession(TcpClient client, string pgConnection, string dataFolder
             }
             run(w);
         }
-        catch (Exception ex) when (ex is NpgsqlException or InvalidOperationException or IOException or NotSupportedException or FormatException)
+        catch (Exception ex)
         {
             w.Error(50000, 16, ex is PostgresException p ? p.MessageText : ex.Message);
             w.Done(doneToken, TdsWriter.DoneError, 0);
