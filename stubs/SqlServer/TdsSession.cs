@@ -281,7 +281,6 @@ sealed class TdsSession(TcpClient client, string pgConnection, string dataFolder
     void RunText(TdsWriter w, string sql, List<TdsParameter> parameters, byte doneToken = 0xFD)
     {
         Match m;
-        var cmd = new NpgsqlCommand { Connection = pg };
         if ((m = CreateDb.Match(sql)).Success)
         {
             string db = m.Groups["db"].Value;
@@ -305,6 +304,7 @@ sealed class TdsSession(TcpClient client, string pgConnection, string dataFolder
             w.Done(doneToken, TdsWriter.DoneCount, 0);
             return;
         }
+        var cmd = new NpgsqlCommand { Connection = pg };
         if (sql.Contains("master.sys.master_files", StringComparison.OrdinalIgnoreCase))
         {
             cmd.CommandText = "SELECT $1::text";
