@@ -23,6 +23,8 @@ namespace Tests
         [Theory]
         [InlineData(EncryptionAlgorithm.Rijndael)]
         [InlineData(EncryptionAlgorithm.TripleDes)]
+        [InlineData(EncryptionAlgorithm.DES)]
+        [InlineData(EncryptionAlgorithm.Rc2)]
         public void AesEncryptionRoundTrip(EncryptionAlgorithm algorithm)
         {
             string cipher = AESEncryption.Encrypt(Text, "pass", algorithm);

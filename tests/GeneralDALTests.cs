@@ -16,10 +16,11 @@ namespace Tests
         public void TableWithTheColumnTypesThatGeneralDALMaps()
         {
             DataTable table = GeneralDAL.ExecuteCommand(Db.Command("SELECT 1 AS i, 2::smallint AS s, 3::bigint AS l, true AS b, " +
-                "2.5::float8 AS f, 'x'::text AS t, timestamp '2020-01-02 03:04:05' AS d, NULL::int AS n"));
-            Assert.Equal(new[] { typeof(int), typeof(short), typeof(long), typeof(bool), typeof(double), typeof(string), typeof(DateTime), typeof(int) },
-                new[] { 0, 1, 2, 3, 4, 5, 6, 7 }.Select(i => table.Columns[i].DataType));
-            Assert.Equal(new object[] { 1, (short)2, 3L, true, 2.5, "x", new DateTime(2020, 1, 2, 3, 4, 5), DBNull.Value }, table.Rows[0].ItemArray);
+                "2.5::float8 AS f, 'x'::text AS t, timestamp '2020-01-02 03:04:05' AS d, NULL::int AS n, 'd5f0c1a2-0b3c-4d5e-8f70-112233445566'::uuid AS g"));
+            Assert.Equal(new[] { typeof(int), typeof(short), typeof(long), typeof(bool), typeof(double), typeof(string), typeof(DateTime), typeof(int), typeof(Guid) },
+                new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8 }.Select(i => table.Columns[i].DataType));
+            Assert.Equal(new object[] { 1, (short)2, 3L, true, 2.5, "x", new DateTime(2020, 1, 2, 3, 4, 5), DBNull.Value,
+                new Guid("d5f0c1a2-0b3c-4d5e-8f70-112233445566") }, table.Rows[0].ItemArray);
         }
 
         [Fact]
@@ -121,6 +122,18 @@ namespace Tests
                 Assert.Throws<SqlException>(() => Db.Scalar("SELECT 1"));
             }
             finally { Db.Connect(Db.SchoolCode); }
+        }
+
+        [Fact]
+        public void AFailedMasterJobLeavesTheSchoolConnection()
+        {
+            Db.Ready();
+            Assert.ThrowsAny<IOException>(() => PreJobs.CreateDataBase("/no/such/folder"));
+            Assert.False(GeneralDAL.UseMasterDB);
+            Db.Connect(Db.SchoolCode, "localhost,1;Connect Timeout=1");
+            try { Assert.Throws<SqlException>(() => PreJobs.ExistDB("Dana_" + Db.SchoolCode)); }
+            finally { Db.Connect(Db.SchoolCode); }
+            Assert.False(GeneralDAL.UseMasterDB);
         }
     }
 }

@@ -118,8 +118,8 @@ namespace DanaToAmoozyar2DAL
         #region "Table Execute"
         /// <summary>
         /// Builds columns from the reader's schema so string values can pass through
-        /// RecorrectChars. SQL types missing from the switch leave the column at DataColumn's
-        /// default type, string.
+        /// RecorrectChars. SQL types missing from the switch take the type that the reader gives
+        /// for the column.
         /// </summary>
         private static DataTable TableExecute(SqlCommand sqlCmd)
         {
@@ -185,13 +185,16 @@ namespace DanaToAmoozyar2DAL
                                 dtColumn.DataType = typeof(string);
                                 break;
                             case SqlDbType.Timestamp:
-                                dtColumn.DataType = typeof(TimeSpan);
+                                dtColumn.DataType = typeof(byte[]);
                                 break;
                             case SqlDbType.TinyInt:
                                 dtColumn.DataType = typeof(byte);
                                 break;
                             case SqlDbType.VarChar:
                                 dtColumn.DataType = typeof(string);
+                                break;
+                            default:
+                                dtColumn.DataType = dataReader.GetFieldType(i);
                                 break;
                         }
 
@@ -380,7 +383,7 @@ namespace DanaToAmoozyar2DAL
 
             // The master string keeps its database name, and only server and credentials are
             // substituted.
-            m_strMasterCtr = sDefaultMsterConn.Replace("computername\\sqlexpress", PreJobs.ServerName).
+            m_strMasterCtr = sDefaultMsterConn?.Replace("computername\\sqlexpress", PreJobs.ServerName).
                 Replace("sa", PreJobs.Username).
                 Replace("master", PreJobs.Password);
         }
@@ -392,10 +395,11 @@ namespace DanaToAmoozyar2DAL
         /// </summary>
         internal static void LogErr(SqlException exp, SqlCommand sqlCmd)
         {
-            string strPath = LogPath + "\\DALError.log";
+            string strPath;
             StreamWriter swWriter;
             try
             {
+                strPath = LogPath + "\\DALError.log";
                 swWriter = new StreamWriter(strPath, true, Encoding.UTF8);
             }
             catch (Exception)
@@ -431,7 +435,7 @@ namespace DanaToAmoozyar2DAL
         {
             m_strConnectionString = sDefaultConn.Replace("computername\\sqlexpress", ".").
                 Replace("Dana", "Dana_" + Global.SchoolCodes[0].ToString());
-            m_strMasterCtr = sDefaultMsterConn.Replace("computername\\sqlexpress", ".");
+            m_strMasterCtr = sDefaultMsterConn?.Replace("computername\\sqlexpress", ".");
         }
     }
 }

@@ -53,28 +53,34 @@ namespace DanaToAmoozyar2DAL
             // Commands run on the master connection because the school database does not exist
             // yet.
             GeneralDAL.UseMasterDB = true;
-            string path = FindDataBasesPath();
+            try
+            {
+                string path = FindDataBasesPath();
 
-            // Copies overwrite existing files, and the attach below expects exactly these names.
-            File.Copy(startupPath + "\\Req Files\\Initiate DB", path + "Dana_"+
-                Global.SchoolCodes[0].ToString() + ".mdf", true);
+                // Copies overwrite existing files, and the attach below expects exactly these names.
+                File.Copy(startupPath + "\\Req Files\\Initiate DB", path + "Dana_"+
+                    Global.SchoolCodes[0].ToString() + ".mdf", true);
 
-            File.Copy(startupPath + "\\Req Files\\Initiate DB2", path + "Dana_" +
-                Global.SchoolCodes[0].ToString() + "_log.ldf", true);
+                File.Copy(startupPath + "\\Req Files\\Initiate DB2", path + "Dana_" +
+                    Global.SchoolCodes[0].ToString() + "_log.ldf", true);
 
-            SqlCommand cmd = new SqlCommand();
-            cmd.CommandType = CommandType.Text;
-            cmd.CommandText = @"CREATE DATABASE [Dana_" + Global.SchoolCodes[0].ToString() + @"] ON " +
-                               @"( FILENAME = '" + path + @"Dana_" + Global.SchoolCodes[0].ToString() + @".mdf')," +
-                               @"( FILENAME = '" + path + @"Dana_" + Global.SchoolCodes[0].ToString() + @"_log.ldf')" +
-                               @"FOR ATTACH " +
-                               @"if exists (select name from master.sys.databases sd where name = N'Dana' and SUSER_SNAME(sd.owner_sid) = SUSER_SNAME() ) " +
-                               @"EXEC [Dana].dbo.sp_changedbowner @loginame=N'sa', @map=false";
-            // Uses no transaction because UseMasterDB is true. SQL Server does not allow CREATE
-            // DATABASE inside a user transaction.
-            GeneralDAL.ExecuteCommand(cmd, ExecutionType.NonQuery);
-
-            GeneralDAL.UseMasterDB = false;
+                SqlCommand cmd = new SqlCommand();
+                cmd.CommandType = CommandType.Text;
+                cmd.CommandText = @"CREATE DATABASE [Dana_" + Global.SchoolCodes[0].ToString() + @"] ON " +
+                                   @"( FILENAME = '" + path + @"Dana_" + Global.SchoolCodes[0].ToString() + @".mdf')," +
+                                   @"( FILENAME = '" + path + @"Dana_" + Global.SchoolCodes[0].ToString() + @"_log.ldf')" +
+                                   @"FOR ATTACH " +
+                                   @"if exists (select name from master.sys.databases sd where name = N'Dana_" + Global.SchoolCodes[0].ToString() + @"' and SUSER_SNAME(sd.owner_sid) = SUSER_SNAME() ) " +
+                                   @"EXEC [Dana_" + Global.SchoolCodes[0].ToString() + @"].dbo.sp_changedbowner @loginame=N'sa', @map=false";
+                // Uses no transaction because UseMasterDB is true. SQL Server does not allow CREATE
+                // DATABASE inside a user transaction.
+                GeneralDAL.ExecuteCommand(cmd, ExecutionType.NonQuery);
+            }
+            finally
+            {
+                // Also after a failure, so later commands go to the school database again.
+                GeneralDAL.UseMasterDB = false;
+            }
 
             return true;
         }
@@ -87,9 +93,16 @@ namespace DanaToAmoozyar2DAL
             cmd.CommandText = "declare @Count int set @count = 0 set @count = (select count(name) from master.sys.databases where name = @DatabaseName) select @count";
             // A null name is sent as an empty string, which matches no database.
             cmd.Parameters.Add("@DatabaseName", SqlDbType.NVarChar).Value = sDatabaseName ?? string.Empty;
-            // A count of 1 or more becomes true.
-            bool flag = Convert.ToBoolean(GeneralDAL.ExecuteCommand(cmd, ExecutionType.Scalar));
-            GeneralDAL.UseMasterDB = false;
+            bool flag;
+            try
+            {
+                // A count of 1 or more becomes true.
+                flag = Convert.ToBoolean(GeneralDAL.ExecuteCommand(cmd, ExecutionType.Scalar));
+            }
+            finally
+            {
+                GeneralDAL.UseMasterDB = false;
+            }
             return flag;
         }
 

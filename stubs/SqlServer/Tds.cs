@@ -1,5 +1,6 @@
 // Part of the SQL Server stand-in (not SQL Server): TDS message framing, the data types that the DAL
-// sends and receives (INTN, BITN, FLTN, DATETIMN, NVARCHAR, NTEXT) and the response tokens.
+// sends and receives (INTN, BITN, FLTN, DATETIMN, NVARCHAR, NTEXT; GUIDTYPE for uuid results) and the
+// response tokens.
 using System.Text;
 
 namespace SqlServerStandIn;
@@ -7,7 +8,7 @@ namespace SqlServerStandIn;
 /// <summary>A TDS data type as TYPE_INFO gives it.</summary>
 sealed class TdsType
 {
-    public const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, DateTimeN = 0x6F, NVarChar = 0xE7, NText = 0x63;
+    public const byte IntN = 0x26, BitN = 0x68, FltN = 0x6D, DateTimeN = 0x6F, NVarChar = 0xE7, NText = 0x63, GuidType = 0x24;
     public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     public byte Type;
     public int Length;
@@ -23,6 +24,7 @@ sealed class TdsType
         if (clr == typeof(bool)) return new TdsType { Type = BitN, Length = 1 };
         if (clr == typeof(double) || clr == typeof(float) || clr == typeof(decimal)) return new TdsType { Type = FltN, Length = 8 };
         if (clr == typeof(DateTime)) return new TdsType { Type = DateTimeN, Length = 8 };
+        if (clr == typeof(Guid)) return new TdsType { Type = GuidType, Length = 16 };
         return new TdsType { Type = NVarChar, Length = 0xFFFF };
     }
 }
@@ -162,6 +164,7 @@ sealed class TdsWriter
                 else if (t.Type == TdsType.NText) { Int(s.Length); Bytes(s); }
                 else { UShort(s.Length); Bytes(s); }
                 return;
+            case TdsType.GuidType: Byte(16); Bytes(((Guid)v).ToByteArray()); return;
             case TdsType.BitN: Byte(1); Byte(Convert.ToBoolean(v) ? (byte)1 : (byte)0); return;
             case TdsType.FltN:
                 if (t.Length == 4) { Byte(4); w.Write(Convert.ToSingle(v)); }

@@ -154,6 +154,7 @@ namespace DanaToAmoozyar2DAL.Encryption
    byte[] rndBits = new byte[this.SaltValueSize];
 
    rnd.GetBytes(rndBits);
+   rnd.Dispose();
    return rndBits;
   }
 
@@ -168,6 +169,14 @@ namespace DanaToAmoozyar2DAL.Encryption
 
         switch (encrAlgo)
         {
+            case EncryptionAlgorithm.DES:
+                algo = new DESCryptoServiceProvider();
+                break;
+
+            case EncryptionAlgorithm.Rc2:
+                algo = new RC2CryptoServiceProvider();
+                break;
+
             case EncryptionAlgorithm.Rijndael:
                 algo = new RijndaelManaged();
                 break;
