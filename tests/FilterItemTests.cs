@@ -22,7 +22,10 @@ namespace Tests
             AssertFilter(new FilterItem("City = \"\"\"\""), "City", FilterTypes.IsEmpty, "");
             AssertFilter(new FilterItem("City == null"), "City", FilterTypes.IsNull, "null");
             AssertFilter(new FilterItem("!Name.Contains(\"ali\")"), "Name", FilterTypes.DoesNotContain, "ali");
-            AssertFilter(new FilterItem("(City != null)"), null, FilterTypes.NotIsNull, "null");
+            AssertFilter(new FilterItem("(City != null)"), "City", FilterTypes.NotIsNull, "null");
+            AssertFilter(new FilterItem("Name.Contains(\"ali reza\")"), "Name", FilterTypes.Contains, "ali reza");
+            AssertFilter(new FilterItem("!Name.Contains(\"a b\")"), "Name", FilterTypes.DoesNotContain, "a b");
+            AssertFilter(new FilterItem("Grade > \"12.5\""), "Grade", FilterTypes.GreaterThan, "12.5");
             var unknown = new FilterItem("City ~ \"x\"");
             AssertFilter(unknown, "City", FilterTypes.NoFilter, null);
             Assert.Equal(FieldType.String, unknown.FieldType);

@@ -44,6 +44,9 @@ namespace Tests
             var none = new PersianDate("no date");
             Assert.Equal(PersianDate.DefaultDate, none.MilaadiDate);
             Assert.Equal("", none.ToString());
+            var neither = new PersianDate("40/40/40");
+            Assert.Equal(PersianDate.DefaultDate, neither.MilaadiDate);
+            Assert.Equal("", neither.ToString());
         }
 
         [Fact]
@@ -77,7 +80,8 @@ namespace Tests
             var now = PersianDate.Now;
             Assert.Equal(DateTime.Today.AddDays(1 - now.Day), start.Date);
             Assert.Equal(1, new PersianDate(start).Day);
-            Assert.Equal(DateTime.Today.AddDays((now.Month <= 6 ? 31 : 30) - now.Day), end.Date);
+            Assert.Equal(now.Month, new PersianDate(end).Month);
+            Assert.NotEqual(now.Month, new PersianDate(end.AddDays(1)).Month);
         }
     }
 }

@@ -26,8 +26,8 @@ namespace Rallenor
         }
 
         /// <summary>
-        /// The expression is split on spaces, dots and parentheses, and only the first segments are
-        /// read. The field type stays at its default and no date or number normalization runs.
+        /// The expression is split on spaces, dots and parentheses into at most three segments, so
+        /// the third keeps a quoted value whole. The field type stays at its default and no date or number normalization runs.
         /// </summary>
         public FilterItem(string filterExp)
         {
@@ -35,8 +35,8 @@ namespace Rallenor
 
             string[] seg;
 
-            // With a leading "(", only an operator of "!=" sets a condition (NotIsNull). The field
-            // name is never set here.
+            // With a leading "(", only an operator of "!=" sets a condition (NotIsNull). The "(" is
+            // dropped from the field name.
             if (filterExp.StartsWith("("))
             {
 
@@ -44,6 +44,7 @@ namespace Rallenor
 
                 if (seg[1].Equals("!="))
                 {
+                    _fieldName = seg[0].Substring(1);
                     _filterType = FilterTypes.NotIsNull;
                     _firstParameter = "null";
                 }
@@ -56,7 +57,7 @@ namespace Rallenor
                 splitChars.Add("(");
                 splitChars.Add(")");
 
-                seg = filterExp.Split(splitChars.ToArray(), StringSplitOptions.RemoveEmptyEntries);
+                seg = filterExp.Split(splitChars.ToArray(), 3, StringSplitOptions.RemoveEmptyEntries);
                 {
                     // Drops the leading "!" from the field name.
                     _fieldName = seg[0].Substring(1, seg[0].Length - 1);
@@ -75,7 +76,7 @@ namespace Rallenor
                 splitChars.Add("(");
                 splitChars.Add(")");
 
-                seg = filterExp.Split(splitChars.ToArray(), StringSplitOptions.RemoveEmptyEntries);
+                seg = filterExp.Split(splitChars.ToArray(), 3, StringSplitOptions.RemoveEmptyEntries);
 
                 _fieldName = seg[0];
 

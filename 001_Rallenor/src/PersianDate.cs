@@ -145,7 +145,7 @@ namespace Rallenor
                         _dtYear = new PersianDate(DateTime.MaxValue).Year;
                         _dtMonth = new PersianDate(DateTime.MaxValue).Month;
                         _dtDay = new PersianDate(DateTime.MaxValue).Day;
-                        FillDateField(true);
+                        _dtMilaadiDate = DefaultDate;
                     }
                 }
                 else if (dtint.Length == 2)
@@ -401,13 +401,14 @@ namespace Rallenor
 
         /// <summary>
         /// startDate goes back (Jalali day − 1) days and keeps the current time of day. endDate
-        /// assumes 31 days for months 1–6 and 30 days otherwise. On day 10 of month 8, start is 9
-        /// days back and end is 20 days ahead.
+        /// assumes 31 days for months 1–6, 30 for months 7–11, and 29 for month 12 unless the year
+        /// is leap. On day 10 of month 8, start is 9 days back and end is 20 days ahead.
         /// </summary>
         public static void GetStartEndDateofCurrentMonth(out DateTime startDate, out DateTime endDate)
         {
             startDate = DateTime.Now.AddDays(-(Now.Day - 1));
-            endDate = Now.Month <= 6 ? DateTime.Now.AddDays(31 - Now.Day) : DateTime.Now.AddDays(30 - Now.Day);
+            endDate = Now.Month <= 6 ? DateTime.Now.AddDays(31 - Now.Day) :
+                DateTime.Now.AddDays((Now.Month == 12 && new DateConverter().Jleap(Now.Year) != 1 ? 29 : 30) - Now.Day);
         }
     }
 }
