@@ -27,7 +27,8 @@ namespace Rallenor
 
         /// <summary>
         /// The expression is split on spaces, dots and parentheses into at most three segments, so
-        /// the third keeps a quoted value whole. The field type stays at its default and no date or number normalization runs.
+        /// the third keeps a quoted value whole. The field type stays at its default and no date or
+        /// number normalization runs.
         /// </summary>
         public FilterItem(string filterExp)
         {
