@@ -1,5 +1,5 @@
 // SQL Server stand-in (not SQL Server): listens on TCP, speaks the part of TDS 7.4 that Mono's
-// SqlClient uses for the DAL in 002_DanaToAmoozyar2DAL, and hands every statement to PostgreSQL.
+// SqlClient uses for the DAL in DanaToAmoozyar2DAL, and hands every statement to PostgreSQL.
 // Arguments: --port N (default 1433), --pg "Npgsql connection string", --data folder.
 using System.Net;
 using System.Net.Sockets;
