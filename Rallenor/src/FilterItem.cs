@@ -59,11 +59,8 @@ namespace Rallenor
                 splitChars.Add(")");
 
                 seg = filterExp.Split(splitChars.ToArray(), 3, StringSplitOptions.RemoveEmptyEntries);
-                {
-                    // Drops the leading "!" from the field name.
-                    _fieldName = seg[0].Substring(1, seg[0].Length - 1);
-                }
-
+                // Drops the leading "!" from the field name.
+                _fieldName = seg[0].Substring(1, seg[0].Length - 1);
 
                 _filterType = FilterTypes.DoesNotContain;
                 // Keeps the text between the first character and the last quote, so a segment like

@@ -230,12 +230,9 @@ namespace Rallenor
             _dtHour = MilaadiDate.Hour;
             _dtMinute = MilaadiDate.Minute;
             int gDay = date.GregDays(MilaadiDate.Year, MilaadiDate.Month, MilaadiDate.Day);
-            int yJ = date.JalaliY(gDay);
-            int mJ = date.JalaliM(gDay);
-            int dJ = date.JalaliD(gDay);
-            _dtYear = yJ;
-            _dtMonth = mJ;
-            _dtDay = dJ;
+            _dtYear = date.JalaliY(gDay);
+            _dtMonth = date.JalaliM(gDay);
+            _dtDay = date.JalaliD(gDay);
         }
         public override string ToString()
         {
