@@ -445,7 +445,7 @@ namespace DanaToAmoozyar2DAL
             if (!string.IsNullOrEmpty(Title))
             {
                 cmd.Parameters.Add("@Title", SqlDbType.NVarChar, 50);
-                cmd.Parameters["@Title"].Value = Title;;
+                cmd.Parameters["@Title"].Value = Title;
             }
 
             dt =GeneralDAL.ExecuteCommand(cmd);
@@ -564,7 +564,7 @@ namespace DanaToAmoozyar2DAL
             if (!string.IsNullOrEmpty(Title))
             {
                 cmd.Parameters.Add("@Title", SqlDbType.NVarChar, 50);
-                cmd.Parameters["@Title"].Value = Title; ;
+                cmd.Parameters["@Title"].Value = Title;
             }
 
             dt = GeneralDAL.ExecuteCommand(cmd);

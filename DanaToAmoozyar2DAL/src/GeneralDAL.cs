@@ -302,10 +302,10 @@ namespace DanaToAmoozyar2DAL
                     else
                     {
                         sqlCmd.Connection = Cn;
-                        int Rows1 = sqlCmd.ExecuteNonQuery();
+                        int Rows = sqlCmd.ExecuteNonQuery();
                         ReCorrectSQLParameters(sqlCmd);
                         Cn.Close();
-                        return Rows1;
+                        return Rows;
                     }
                 
             }

@@ -93,17 +93,17 @@ namespace DanaToAmoozyar2DAL
             cmd.CommandText = "declare @Count int set @count = 0 set @count = (select count(name) from master.sys.databases where name = @DatabaseName) select @count";
             // A null name is sent as an empty string, which matches no database.
             cmd.Parameters.Add("@DatabaseName", SqlDbType.NVarChar).Value = sDatabaseName ?? string.Empty;
-            bool flag;
+            bool exists;
             try
             {
                 // A count of 1 or more becomes true.
-                flag = Convert.ToBoolean(GeneralDAL.ExecuteCommand(cmd, ExecutionType.Scalar));
+                exists = Convert.ToBoolean(GeneralDAL.ExecuteCommand(cmd, ExecutionType.Scalar));
             }
             finally
             {
                 GeneralDAL.UseMasterDB = false;
             }
-            return flag;
+            return exists;
         }
 
         public static bool DropDana()

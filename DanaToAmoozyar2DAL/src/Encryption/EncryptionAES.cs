@@ -74,13 +74,13 @@ namespace DanaToAmoozyar2DAL.Encryption
    get
    {
     if (_saltValueSize <= 0)
-     _saltValueSize = SALT_BIT_SIZE;
+     _saltValueSize = SALT_BYTE_SIZE;
     return _saltValueSize;
    }
    set
    {
     if (value < 0)
-     _saltValueSize = SALT_BIT_SIZE;
+     _saltValueSize = SALT_BYTE_SIZE;
     else
      _saltValueSize = value;
    }
@@ -194,7 +194,7 @@ namespace DanaToAmoozyar2DAL.Encryption
 #region Members
   private int _saltValueSize;
 
-  private const int SALT_BIT_SIZE = 128;
+  private const int SALT_BYTE_SIZE = 128;
   private const int PASSWORD_ITERATIONS = 53;
   private const int BITS_IN_A_BYTE = 8;
  #endregion
