@@ -91,9 +91,9 @@ namespace Rallenor
             _dtMinute = 0;
             FillDateField(true);
         }
-        public PersianDate(DateTime dtGeorgianDate)
+        public PersianDate(DateTime dtGregorianDate)
         {
-            _dtMilaadiDate = dtGeorgianDate;
+            _dtMilaadiDate = dtGregorianDate;
             FillDateField(false);
         }
 
