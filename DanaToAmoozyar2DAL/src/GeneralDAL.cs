@@ -395,11 +395,10 @@ namespace DanaToAmoozyar2DAL
         /// </summary>
         internal static void LogErr(SqlException exp, SqlCommand sqlCmd)
         {
-            string strPath;
             StreamWriter swWriter;
             try
             {
-                strPath = LogPath + "\\DALError.log";
+                string strPath = LogPath + "\\DALError.log";
                 swWriter = new StreamWriter(strPath, true, Encoding.UTF8);
             }
             catch (Exception)
